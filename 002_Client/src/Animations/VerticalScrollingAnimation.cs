@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Windows.Media.Animation;
+using System.Windows.Media;
+
+namespace Client.Animations
+{
+  public class VerticalScrollingAnimation : ScrollingAnimation
+  {
+    Storyboard currentStory;
+    protected override Storyboard CurrentStory
+    {
+      get
+      {
+        // Animates Y of the first child of a TransformGroup RenderTransform. The target must
+        // already have that group with a TranslateTransform first, since none is created here.
+        if (currentStory == null)
+        {
+          currentStory = new Storyboard();
+          currentStory.AutoReverse = AutoReverse;
+          currentStory.RepeatBehavior = RepeatBehavior;
+          currentStory.Children.Add(CurrentAnimation);
+          Storyboard.SetTargetProperty(currentStory, new PropertyPath("(UIElement.RenderTransform).(TransformGroup.Children)[0].(TranslateTransform.Y)"));
+          Storyboard.SetTarget(currentStory, Target);
+        }
+        return currentStory;
+      }
+    }
+  }
+}
