@@ -1810,7 +1810,7 @@ namespace Client
                                                   State = CMediaElement.ConversionState.Idle,
                                                   Url = url,
                                                   DataItem = new MainGridViewItem(lastTaskId += 1,
-                                                                                  MainGridViewItem.MediaSource.HardDrive,
+                                                                                  MainGridViewItem.MediaSource.File,
                                                                                   "", string.Empty, string.Empty,
                                                                                   defaultTitle)
                                               });
@@ -2114,7 +2114,7 @@ namespace Client
                             IsSelected = true, 
                             State = CMediaElement.ConversionState.Idle,
                             DataItem = new MainGridViewItem(lastTaskId += 1,
-                                                            MainGridViewItem.MediaSource.HardDrive,
+                                                            MainGridViewItem.MediaSource.File,
                                                             filePath, string.Empty, string.Empty,
                                                             fileName)
                         });

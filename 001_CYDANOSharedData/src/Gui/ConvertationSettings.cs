@@ -43,5 +43,13 @@ namespace CYDANO.Shared.Data.Gui
         public VideoSettings VideoSettings { get { return this.videoSettings; } set { this.videoSettings = value; } }
         public AudioSettings AudioSettings { get { return this.audioSettings; } set { this.audioSettings = value; } }
         public OtherSettings OtherSettings { get { return this.otherSettings; } set { this.otherSettings = value; } }
+
+        /// <summary>
+        /// True when the output has no video.
+        /// </summary>
+        public bool IsMusic()
+        {
+            return this.videoSettings == null || this.videoSettings.CodecId == VideoCodecId.None || this.videoSettings.CodecId == VideoCodecId.NotSupported;
+        }
     }
 }
