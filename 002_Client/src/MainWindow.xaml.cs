@@ -29,12 +29,11 @@ using CYDANO.Shared.Delegates;
 using CYDANO.Shared.iTunes;
 using CYDANO.Shared.Settings;
 using CYDANO.Shared.Utilities;
-using Client.Controls.StandardDialogs.SmsLikePopup;
 using Client.RunningTasks;
 using System.ComponentModel;
 using CYDANO.Shared.FileTypes;
 using System.Text.RegularExpressions;
-using MovieFinder.ExtendedFinder;
+using Resolution = MovieFinder.ExtendedFinder.Resolution;
 using CYDANO.Shared.Interfaces;
 using Client.MediaInfo;
 using Client.Themes;
@@ -115,8 +114,16 @@ namespace Client
             SizeChanged += WindowSizeChangedHandler;
 
             mediaListView.ItemClick += VideoItemClickHandler;
+            mediaListView.SelectionModeOn += SelectionModeOnHandler;
+            mediaListView.ConvertClick += ContextConvertClickHandler;
+            mediaListView.RemoveClick += ContextRemoveClickHandler;
+            mediaListView.SelectedItemsCountChanged += SelectedItemsCountChangedHandler;
             mediaMenu.StartClick += MenuStartClickHandler;
             mediaMenu.CloseClick += MenuCloseClickHandler;
+            mediaMenu.TemplatesCollectionChanged += TemplatesCollectionChangedHandler;
+            mediaMenu.PreviewClick += PreviewClickHandler;
+            previewDialog.DialogShown += VideoPreviewShownHandler;
+            MouseDown += ScreenMouseDownHandler;
 
             mediaMenu.IsOpenStateChnaged += MediaMenuIsOpenStateChnagedHandler;
             historyList2.NewItemsCountChanged += HistoryNewItemsCountChangedHandler;

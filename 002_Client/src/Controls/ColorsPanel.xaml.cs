@@ -76,7 +76,7 @@ namespace Client.Controls
         /// </summary>
         private void AssignClicks()
         {
-            clickAssistant = new ClickAssistant(this.showHideButton as UIElement);
+            clickAssistant = new ClickAssistant(this.showHideButton as FrameworkElement);
             clickAssistant.Click += new EventHandler(this.ShowHideClickHandler);
         }
         #endregion

@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using Client.Data;
 using Client.Downloading;
 using Client.Utilities;
-using MovieFinder.ExtendedFinder;
+using Resolution = MovieFinder.ExtendedFinder.Resolution;
 using CYDANO.Shared.Data.Gui;
 using System.Windows;
 

@@ -6,7 +6,6 @@ using CYDANO.Shared.Utilities;
 using Client.Data;
 using Client.Utilities;
 using CYDANO.Shared.Data.Gui;
-using MovieFinder.ExtendedFinder;
 using Client.Downloading;
 using Resolution = MovieFinder.ExtendedFinder.Resolution;
 
@@ -467,6 +466,7 @@ namespace Client.Controls
             {
                 CurrentTemplate.MusicSettings = null;
                 CurrentTemplate.AdditionalMusicAction = MediaTemplate.AdditionalActions.None;
+                CurrentTemplate.MusicIsOn = false;
             }
             if ( checkBoxVideoIsEnabled.IsChecked == true )
             {
@@ -477,6 +477,7 @@ namespace Client.Controls
             { 
                 CurrentTemplate.VideoSettings = null;
                 CurrentTemplate.AdditionalVideoAction = MediaTemplate.AdditionalActions.None;
+                CurrentTemplate.VideoIsOn = false;
             }
 
             // The template object has already been changed when this returns false; only the add

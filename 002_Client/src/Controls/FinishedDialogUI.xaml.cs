@@ -1,5 +1,4 @@
 using Client.Animations;
-using Client.OSM.Core;
 using System;
 using System.Windows;
 namespace Client.Controls

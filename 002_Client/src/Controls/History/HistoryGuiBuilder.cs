@@ -17,7 +17,7 @@ namespace Client.Controls.History
         /// told apart.
         /// </summary>
         public static readonly DependencyProperty IsHeaderProperty =
-                DependencyProperty.Register("IsHeader", typeof(bool), typeof(FrameworkElement), new PropertyMetadata(null));
+                DependencyProperty.Register("IsHeader", typeof(bool), typeof(FrameworkElement), new PropertyMetadata(false));
 
         public static FrameworkElement GetNormalItem(HistoryItem item)
         {
