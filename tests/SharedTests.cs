@@ -7,6 +7,9 @@ using CYDANO.Shared.iTunes;
 using CYDANO.Shared.Settings;
 using Xunit;
 
+// The program's settings and folders are process-wide singletons: test classes take turns.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Tests
 {
     public class SharedTests
@@ -15,9 +18,9 @@ namespace Tests
         public void FolderSetInSettingsIsReadBackByAFreshRead()
         {
             string folder = "/tmp/converted-" + Guid.NewGuid().ToString("N") + "/";
-            ApplicationSettings.Instance.ConvertedVideosFolder = folder;
+            ApplicationSettings.Instance.ConvertedMusicFolder = folder;
 
-            Assert.Equal(folder, new AppSettings().ApplicationSettings["conversionFolderSetting"]);
+            Assert.Equal(folder, new AppSettings().ApplicationSettings["conversionMusicFolderSetting"]);
             Assert.Equal(7, ApplicationSettings.Instance.GetValueOrDefault("missingKey", 7));
         }
 

@@ -1,5 +1,6 @@
 // Stand-in for MediaLibrary.AVLib (an FFmpeg library binding): reads a media file's streams by
-// handing on to FFMpegCore, which runs ffprobe (found on PATH, or beside the program on Windows).
+// handing on to FFMpegCore, which runs ffprobe by name: from the PATH, and on Windows ffprobe.exe
+// beside the program first (Windows looks in the program's folder before the PATH).
 using System;
 using System.IO;
 using System.Linq;
