@@ -54,9 +54,8 @@ namespace Tests
 
         private static void MakeClip(string path, string size)
         {
-            var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-loglevel error -f lavfi -i testsrc=duration=2:size=" + size +
-                ":rate=25 -f lavfi -i sine=duration=2 -shortest \"" + path + "\"") { UseShellExecute = false });
-            ffmpeg.WaitForExit();
+            TaskProcessorTests.Run("ffmpeg", "-loglevel error -f lavfi -i testsrc=duration=2:size=" + size +
+                ":rate=25 -f lavfi -i sine=duration=2 -shortest \"" + path + "\"");
         }
     }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
 using Client.MediaInfo;
@@ -24,12 +23,7 @@ namespace Tests
         private string MakeClip(string name, string arguments)
         {
             string path = Path.Combine(folder, name);
-            ProcessStartInfo info = new ProcessStartInfo("ffmpeg", "-nostdin -y -loglevel error " + arguments + " \"" + path + "\"") { UseShellExecute = false };
-            using (Process ffmpeg = Process.Start(info))
-            {
-                Assert.True(ffmpeg.WaitForExit(30000));
-                Assert.Equal(0, ffmpeg.ExitCode);
-            }
+            TaskProcessorTests.Run("ffmpeg", "-nostdin -y -loglevel error " + arguments + " \"" + path + "\"");
             return path;
         }
 
