@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Threading;
 using Client.MediaInfo;
+using CYDANO.Business.ConsoleWrappers.FFMpegWrapper;
 using Xunit;
 
 namespace Tests
@@ -72,6 +73,14 @@ namespace Tests
                     stream.Read(head, 0, 4);
                 Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, head);
             }
+
+            // A clip shorter than the 3 s the screenshot is taken at gives none.
+            string shortClip = MakeClip("short.mp4", "-f lavfi -i testsrc=duration=1:size=64x48:rate=25");
+            bool shot = false;
+            FFMpegWrapper wrapper = new FFMpegWrapper("-i \"" + shortClip + "\" -f image2 -vframes 1 -ss 3 \"" + shortClip + ".png\"", 6000) { GettingScreenshot = true };
+            wrapper.ScreenshotDone += (sender, e) => shot = true;
+            Assert.Equal(0, wrapper.Run());
+            Assert.False(shot);
         }
     }
 }

@@ -2186,7 +2186,7 @@ namespace Client
         /// </summary>
         private void ScreenMouseDownHandler(object sender, MouseButtonEventArgs e)
         {
-            if (mediaMenu.IsOpen == true && !(e.Source is MediaMenu))
+            if (mediaMenu.IsOpen == true && !mediaMenu.IsMouseOver)
             {
                 HideMenu();
             }

@@ -147,6 +147,7 @@ namespace Client.Data
             {
                 conversionProgress = value;
                 OnPropertyChanged("ConversionProgress");
+                OnPropertyChanged("ConversionProgressText");
             }
         }
         public string ConversionProgressText

@@ -1,10 +1,9 @@
-using System.IO;
 using CYDANO.Shared.Data;
 
 namespace Client.Data
 {
     /// <summary>
-    /// Display wrapper of one output of a conversion, listed by ConversionDetailsConversionsList.
+    /// One output of a conversion as ConversionDetailsConversionsList lists it.
     /// </summary>
     public class CMediaFileProjection
     {
@@ -14,14 +13,5 @@ namespace Client.Data
         }
 
         public MediaFileProjection Projection { get; private set; }
-
-        /// <summary>
-        /// The list has no item template, so this is the text shown, e.g. "clip.mp3 - 42%".
-        /// </summary>
-        public override string ToString()
-        {
-            int percents = Projection.Compleated ? 100 : (Projection.ConvertingPercents ?? 0);
-            return string.Format("{0} - {1}%", Path.GetFileName(Projection.FileName), percents);
-        }
     }
 }

@@ -103,7 +103,8 @@ namespace CYDANO.Business.ConsoleWrappers.FFMpegWrapper
             }
             int exitCode = process.ExitCode;
             process.Dispose();
-            if (exitCode == 0 && gettingScreenshot && ScreenshotDone != null)
+            // ffmpeg ends well but writes nothing when the frame asked for lies past the end.
+            if (exitCode == 0 && gettingScreenshot && ErrorText.IndexOf("Output file is empty", StringComparison.Ordinal) < 0 && ScreenshotDone != null)
                 ScreenshotDone(this, EventArgs.Empty);
             return exitCode;
         }
