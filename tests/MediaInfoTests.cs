@@ -7,20 +7,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class MediaInfoTests : IDisposable
+    public class MediaInfoTests : TempFolderTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "mediainfo-" + Guid.NewGuid().ToString("N"));
-
-        public MediaInfoTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         private string MakeClip(string name, string arguments)
         {
             string path = Path.Combine(folder, name);

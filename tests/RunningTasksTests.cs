@@ -10,20 +10,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class RunningTasksTests : IDisposable
+    public class RunningTasksTests : TempFolderTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "rt-" + Guid.NewGuid().ToString("N"));
-
-        public RunningTasksTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         [Fact]
         public void Job5_ProcessorsRunOneAfterAnotherThenAllTasksCompleted()
         {

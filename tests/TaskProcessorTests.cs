@@ -12,20 +12,8 @@ using Xunit;
 
 namespace Tests
 {
-    public class TaskProcessorTests : IDisposable
+    public class TaskProcessorTests : TempFolderTests
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "tp-" + Guid.NewGuid().ToString("N"));
-
-        public TaskProcessorTests()
-        {
-            Directory.CreateDirectory(folder);
-        }
-
-        public void Dispose()
-        {
-            Directory.Delete(folder, true);
-        }
-
         internal static string Run(string program, string arguments)
         {
             var info = new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
