@@ -34,13 +34,23 @@ namespace CYDANO.Shared.Utilities
             return path.EndsWith(Path.DirectorySeparatorChar.ToString()) ? path : path + Path.DirectorySeparatorChar;
         }
 
+        private static readonly char[] unsafeChars = { '\\', '/', ':', '*', '?', '"', '<', '>', '|' };
+
+        /// <summary>
+        /// Replaces the characters Windows refuses in file and folder names (and control
+        /// characters) with '_', whatever the system it runs on.
+        /// </summary>
         public static string MakeFolderNameSafe(string name)
         {
-            foreach (char c in Path.GetInvalidFileNameChars())
+            char[] chars = name.ToCharArray();
+            for (int i = 0; i < chars.Length; i++)
             {
-                name = name.Replace(c, '_');
+                if (char.IsControl(chars[i]) || Array.IndexOf(unsafeChars, chars[i]) >= 0)
+                {
+                    chars[i] = '_';
+                }
             }
-            return name;
+            return new string(chars);
         }
 
         public static void DeleteFileSafely(string path)
