@@ -1,7 +1,10 @@
 // Stand-in for the MovieFinder library (finds the video behind a web page). It reads the page's
-// <title> and its HTML5 <video><source src type data-height> entries over HTTP.
+// <title> and its HTML5 <video><source src type data-height> entries over HTTP. When the appSettings key
+// VideoSiteURL is set (Client.exe.config), the page is read from that address with the link's path and query,
+// so a pasted link reaches the stand-in video site on this machine; without it the link itself is read.
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -49,6 +52,11 @@ namespace MovieFinder
         public void FindByUrl(string url)
         {
             Uri pageUri = new Uri(url, UriKind.Absolute);
+            string siteUrl = ConfigurationManager.AppSettings["VideoSiteURL"];
+            if (!String.IsNullOrEmpty(siteUrl))
+            {
+                pageUri = new Uri(new Uri(siteUrl, UriKind.Absolute), pageUri.PathAndQuery);
+            }
             string html;
             using (var client = new WebClient())
             {
