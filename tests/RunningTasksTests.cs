@@ -76,5 +76,39 @@ namespace Tests
             Assert.False(projection.Compleated);
             Assert.False(RunningTasksManager.Current.ThereAreTasksInProgress);
         }
+
+        [Fact]
+        public void RemovingOneQueuedItemKeepsTheOthersOfItsProcessor()
+        {
+            string source = TaskProcessorTests.MakeClip(folder, 2, "320x240");
+            var running = TaskProcessorTests.Mp4Projection(Path.Combine(folder, "running.mp4"), new Resolution(480, 320));
+            var removed = TaskProcessorTests.Mp4Projection(Path.Combine(folder, "removed.mp4"), new Resolution(480, 320));
+            var kept = TaskProcessorTests.Mp4Projection(Path.Combine(folder, "kept.mp4"), new Resolution(480, 320));
+            var processor1 = new TaskProcessor(new List<Task> { TaskProcessorTests.MakeTask(71, source, running) });
+            var processor2 = new TaskProcessor(new List<Task> { TaskProcessorTests.MakeTask(72, source, removed), TaskProcessorTests.MakeTask(73, source, kept) });
+            var canceled = new List<int>();
+            var completions = new List<bool>();
+            var done = new ManualResetEvent(false);
+            processor2.Canceled2 += (s, t, p) => { lock (canceled) canceled.Add(t.GuiTaskId); };
+            EventHandler<TasksCancelingArgs> completed = (s, e) => { lock (completions) completions.Add(e.IsCanceled); done.Set(); };
+            RunningTasksManager.Current.AllTasksCompleted += completed;
+            try
+            {
+                RunningTasksManager.Current.AddConversion(processor1);
+                RunningTasksManager.Current.AddConversion(processor2);
+                RunningTasksManager.Current.StopSingleConversion(72);
+
+                Assert.True(done.WaitOne(60000));
+                Thread.Sleep(500);
+            }
+            finally
+            {
+                RunningTasksManager.Current.AllTasksCompleted -= completed;
+            }
+            Assert.Equal(new[] { false }, completions);
+            Assert.Equal(new[] { 72 }, canceled);
+            Assert.True(File.Exists(running.FileName) && File.Exists(kept.FileName));
+            Assert.False(File.Exists(removed.FileName));
+        }
     }
 }

@@ -1,4 +1,6 @@
 using System.Windows;
+using System.Windows.Threading;
+using Client.Controls.StandardDialogs;
 
 namespace Client
 {
@@ -7,5 +9,14 @@ namespace Client
     /// </summary>
     public partial class App : Application
     {
+        /// <summary>
+        /// Errors that reach the UI thread (MainWindow rethrows the processor's errors there) are
+        /// shown to the user instead of ending the program.
+        /// </summary>
+        private void DispatcherUnhandledExceptionHandler(object sender, DispatcherUnhandledExceptionEventArgs e)
+        {
+            CMessageBox.Current.Show(e.Exception.Message, Constants.DIALOG_TITLE);
+            e.Handled = true;
+        }
     }
 }

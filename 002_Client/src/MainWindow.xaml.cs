@@ -187,10 +187,12 @@ namespace Client
             }
         }
 
+        private bool closeWhenTasksCanceled;
+
         /// <summary>
         /// With work running, the close is canceled and the user is asked. On Yes, tasks are
-        /// canceled and Close runs this handler again, which closes only if no tasks are reported
-        /// in progress by then.
+        /// canceled and TasksNumberChangedHandler closes the window once none is left in progress
+        /// (each conversion's ffmpeg is stopped before it leaves the list).
         /// </summary>
         private void ClosingHandler(object sender, CancelEventArgs e)
         {
@@ -203,9 +205,8 @@ namespace Client
                                              {
                                                  if (args.Result == CMessageBox.DialogResult.Yes)
                                                  {
+                                                     closeWhenTasksCanceled = true;
                                                      RunningTasksManager.Current.CancelAllTasks();
-                                                     Close();
-                                                     
                                                  }
                                                  else
                                                  {
@@ -227,6 +228,10 @@ namespace Client
             else
             {
                 HideStopAllTasksButton();
+                if (closeWhenTasksCanceled)
+                {
+                    Dispatcher.BeginInvoke(new Action(Close));
+                }
             }
         }
 
@@ -1179,12 +1184,12 @@ namespace Client
 
         private void OpenHistoryVideoFolderClickHandler(object sender, RoutedEventArgs e)
         {
-            Process.Start(ApplicationSettings.Instance.ConvertedVideosFolder);
+            Process.Start(FileUtilities.MakeSureDirectoryExists(ApplicationSettings.Instance.ConvertedVideosFolder));
         }
 
         private void OpenHistoryMusicFolderClickHandler(object sender, RoutedEventArgs e)
         {
-            Process.Start(ApplicationSettings.Instance.ConvertedMusicFolder);
+            Process.Start(FileUtilities.MakeSureDirectoryExists(ApplicationSettings.Instance.ConvertedMusicFolder));
         }
 
         private void AddClickHandler(object sender, RoutedEventArgs e)

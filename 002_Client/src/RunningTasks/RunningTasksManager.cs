@@ -140,8 +140,8 @@ namespace Client.RunningTasks
 		}
 
         /// <summary>
-        /// The first processor holding taskId cancels that task and is removed from the queue as a
-        /// whole.
+        /// The first processor holding taskId cancels that task only; it stays queued, skips the
+        /// task and leaves the queue through WorkCompleated.
         /// </summary>
         public void StopSingleConversion(int taskId)
         {
@@ -150,7 +150,6 @@ namespace Client.RunningTasks
                 if (conversions[i].ContainsTask(taskId))
                 {
                     conversions[i].CancelTask(taskId);
-                    conversions.RemoveAt(i);
                     return;
                 }
             }

@@ -78,7 +78,7 @@ namespace CYDANO.Business.ConsoleWrappers.FFMpegWrapper
         /// </summary>
         public int Run()
         {
-            ProcessStartInfo info = new ProcessStartInfo(ExecutablePath, "-y -nostdin " + arguments);
+            ProcessStartInfo info = new ProcessStartInfo(ExecutablePath, "-hide_banner -y -nostdin " + arguments);
             info.UseShellExecute = false;
             info.CreateNoWindow = true;
             info.RedirectStandardError = true;
