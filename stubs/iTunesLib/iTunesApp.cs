@@ -1,5 +1,5 @@
 // Stand-in for iTunes' own COM library (iTunesLib): iTunes is a host program that cannot be had
-// here. It keeps the paths added to the library and can raise the quitting event.
+// here. It keeps the paths added to the library; it never quits, so OnQuittingEvent is never raised.
 using System.Collections.Generic;
 
 namespace iTunesLib
