@@ -132,6 +132,32 @@ namespace Tests
 
             Assert.True(canceled.Wait(20000));
             Assert.False(completed.Wait(1000));
+
+            // A lookup that ends after the cancel starts no download.
+            var late = new DownloadManager();
+            var started = new ManualResetEventSlim();
+            late.DownloadProgressChanged += (s, e) => started.Set();
+            late.CancelAllTasks();
+            late.BeginDownloading(siteUrl + "watch?v=clip", "Late", Resolution.p720);
+            Assert.False(started.Wait(1000));
+        }
+
+        [Fact]
+        public void FailedDownloadIsNotFoundNotCompleted()
+        {
+            string downloads = folder + "failing" + Path.DirectorySeparatorChar;
+            ApplicationSettings.Instance.ConvertedVideosFolder = downloads;
+            Directory.CreateDirectory(Path.Combine(downloads + "Downloads\\", "Failing.mp4"));
+            var manager = new DownloadManager();
+            var failed = new ManualResetEventSlim();
+            var completed = new ManualResetEventSlim();
+            manager.VideoNotFound += (s, e) => failed.Set();
+            manager.DownloadCompleted += (s, e) => completed.Set();
+
+            manager.BeginDownloading(siteUrl + "watch?v=clip", "Failing", Resolution.p720);
+
+            Assert.True(failed.Wait(20000));
+            Assert.False(completed.Wait(1000));
         }
 
         [Fact]

@@ -51,11 +51,14 @@ namespace Tests
         }
 
         [Fact]
-        public void CorruptHistoryFileReadsAsNull()
+        public void CorruptHistoryFileReadsAsEmptyAndTheNextAddRepairsIt()
         {
             File.WriteAllText(historyFile, "<HistoryItems><HistoryItem><Title>cut");
+            var processor = new HistoryProcessor();
 
-            Assert.Null(new HistoryProcessor().GetHistory());
+            Assert.Empty(processor.GetHistory());
+            processor.AddHistoryItem(new HistoryItem { Title = "C.mp4", FilePath = "/videos/C.mp4" });
+            Assert.Equal(new[] { "/videos/C.mp4" }, processor.GetHistory().Select(item => item.FilePath));
         }
     }
 }

@@ -86,8 +86,8 @@ namespace Client
         /// </summary>
         private int notAllowedToDropCounter = 0;
         /// <summary>
-        /// Each new item takes lastTaskId += 1, so ids start at 1. Lookups by task id take the
-        /// first match.
+        /// Each new item takes Interlocked.Increment(ref lastTaskId), as links take theirs on the
+        /// thread pool, so ids start at 1. Lookups by task id take the first match.
         /// </summary>
         private int lastTaskId;
         /// <summary>
@@ -739,13 +739,13 @@ namespace Client
                 item.IsCanceled = false;
                 item.ConversionProgress = 0;
                 var fileInfo = new FileInfo(item.DataItem.FileName);
-                if(fileInfo.Length == 0)
+                if(!fileInfo.Exists || fileInfo.Length == 0)
                 {
                     Action errorAction = () =>
                                              {
                                                  item.State = CMediaElement.ConversionState.Idle;
                                                  item.Projections.Clear();
-                                                 CMessageBox.Current.ShowUtilityMessage("Can't convert the file " + item.DataItem.FileName + ". The file size is 0 bytes.",Dispatcher);
+                                                 CMessageBox.Current.ShowUtilityMessage("Can't convert the file " + item.DataItem.FileName + (fileInfo.Exists ? ". The file size is 0 bytes." : ". The file was not found."),Dispatcher);
                                              };
                     Dispatcher.BeginInvoke(errorAction);
                 }
@@ -1276,6 +1276,9 @@ namespace Client
         /// </summary>
         private void AddFiles()
         {
+            // A selection left over from the file popup is dropped, so dismissing the dialog adds
+            // nothing.
+            selectedFileNames = null;
             ShowFilesSelectionDialog();
             if (selectedFileNames != null)
             {
@@ -1821,7 +1824,7 @@ namespace Client
                                                   IsSelected = true,
                                                   State = CMediaElement.ConversionState.Idle,
                                                   Url = url,
-                                                  DataItem = new MainGridViewItem(lastTaskId += 1,
+                                                  DataItem = new MainGridViewItem(Interlocked.Increment(ref lastTaskId),
                                                                                   MainGridViewItem.MediaSource.File,
                                                                                   "", string.Empty, string.Empty,
                                                                                   defaultTitle)
@@ -1938,13 +1941,14 @@ namespace Client
             manager.DownloadCanceled += DownloadCancelledHandler;
             manager.DownloadProgressChanged += DownloadProgressChangedHandler;
             manager.DownloadCompleted += DownloadCompletedHandler;
+            manager.VideoNotFound += VideoInfoNotFoundHandler;
             manager.BeginDownloading((element as CMediaElement).Url, (element as CMediaElement).Title,
                 (element as CMediaElement).PreferredDownloadResolution);
         }
 
         private void DownloadCancelledHandler(object sender, DownloadManager.DownloadProgressArgs e)
         {
-            CMediaElement[] items = FindByUrl(e.OriginalUrl);
+            CMediaElement[] items = Dispatcher.Invoke(() => FindByUrl(e.OriginalUrl));
             if(items.Length > 0)
             {
                 Action showCancelledAction = delegate
@@ -1964,7 +1968,7 @@ namespace Client
         /// </summary>
         private void DownloadCompletedHandler(object sender, DownloadManager.DownloadProgressArgs e)
         {
-            CMediaElement[] items = FindByUrl(e.OriginalUrl);
+            CMediaElement[] items = Dispatcher.Invoke(() => FindByUrl(e.OriginalUrl));
             if (items.Length > 0)
             {
                 Action showCompletedAction = delegate
@@ -1972,7 +1976,7 @@ namespace Client
                     items[0].ConversionProgress = 0;
                     items[0].State = CMediaElement.ConversionState.InProgress;
                     items[0].DataItem.FileName = e.TargetFileName;
-                    items[0].DataItem.TaskId = lastTaskId += 1;
+                    items[0].DataItem.TaskId = Interlocked.Increment(ref lastTaskId);
                     items[0].DataItem.ShortName = items[0].Title;
                     items[0].DataItem.LengthString = string.Empty;
                     items[0].DataItem.FormatString = string.Empty;
@@ -1990,7 +1994,7 @@ namespace Client
         /// </summary>
         private void DownloadProgressChangedHandler(object sender, DownloadManager.DownloadProgressArgs e)
         {
-            CMediaElement[] items = FindByUrl(e.OriginalUrl);
+            CMediaElement[] items = Dispatcher.Invoke(() => FindByUrl(e.OriginalUrl));
             if (items.Length > 0 && items[0].IsCanceled == false && items[0].State != CMediaElement.ConversionState.InProgress)
             {
                 Action showProgressAction = delegate
@@ -2014,7 +2018,10 @@ namespace Client
 
         private void GetFileThumbnail(string filePath)
         {
-            thumbnailsToGet.Add(filePath);
+            lock (thumbnailsToGet)
+            {
+                thumbnailsToGet.Add(filePath);
+            }
         }
 
         /// <summary>
@@ -2027,12 +2034,19 @@ namespace Client
                 return;
             }
 
-            var thumbListCopy = thumbnailsToGet.ToArray();
+            string[] thumbListCopy;
+            lock (thumbnailsToGet)
+            {
+                thumbListCopy = thumbnailsToGet.ToArray();
+            }
 
             foreach (string item in thumbListCopy)
             {
                 BeginUpdatingVideoThumbnail(item);
-                thumbnailsToGet.Remove(item);
+                lock (thumbnailsToGet)
+                {
+                    thumbnailsToGet.Remove(item);
+                }
             }
         }
 
@@ -2125,7 +2139,7 @@ namespace Client
                             ImagePath = "/Images/DefaultVideoImage.png",
                             IsSelected = true, 
                             State = CMediaElement.ConversionState.Idle,
-                            DataItem = new MainGridViewItem(lastTaskId += 1,
+                            DataItem = new MainGridViewItem(Interlocked.Increment(ref lastTaskId),
                                                             MainGridViewItem.MediaSource.File,
                                                             filePath, string.Empty, string.Empty,
                                                             fileName)

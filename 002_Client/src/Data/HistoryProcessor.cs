@@ -87,7 +87,7 @@ namespace Client.Data {
             catch {
                 fileStream.Close();
 
-                return null; //If corrupted
+                return new HistoryCollection(); //If corrupted; the next save replaces the file
             }
 
             fileStream.Close();

@@ -140,7 +140,7 @@ namespace Client.Downloading
                 else
                 {
                     //http://youtu.be/
-                    videoID = url.PathAndQuery.Remove(0, 1);
+                    videoID = url.AbsolutePath.Remove(0, 1);
                 }
             }
             catch { }
@@ -155,6 +155,7 @@ namespace Client.Downloading
 
         private void WebClientDownloadCompletedHandler(object sender, AsyncCompletedEventArgs e)
         {
+            (sender as WebClient).Dispose();
             if (e.Error == null)
             {
 
@@ -370,6 +371,11 @@ namespace Client.Downloading
 
         private void BeginDownloadingFinalVideo(string url)
         {
+            // A cancel that came while the lookup or the info request ran starts no download.
+            if (downloadIsCanceled)
+            {
+                return;
+            }
             smartDownloader = new SmartDownloader();
             smartDownloader.DownloadProgressChanged += DownloadProgressChangedHandler;
             smartDownloader.DownloadFileCompleted += DownloadFileCompletedhandler;
@@ -380,11 +386,19 @@ namespace Client.Downloading
         private SmartDownloader smartDownloader;
 
         /// <summary>
-        /// e is not inspected and Progress is fixed at 100. Only the cancel flag keeps a canceled
-        /// download from being announced as done.
+        /// A failed download is reported as VideoNotFound for its link. Otherwise Progress is fixed
+        /// at 100, and only the cancel flag keeps a canceled download from being announced as done.
         /// </summary>
         private void DownloadFileCompletedhandler(object sender, AsyncCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                OnVideoNotFound(new VideoNotFoundArgs()
+                {
+                    VideoUrl = originalUrl
+                });
+                return;
+            }
             OnDownloadCompleted(new DownloadProgressArgs()
                                     {
                                         Progress = 100,

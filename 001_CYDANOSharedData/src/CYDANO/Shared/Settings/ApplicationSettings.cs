@@ -81,9 +81,7 @@ namespace CYDANO.Shared.Settings
             // into the newest one, which is the one Save later copies into the collection.
             if (this.storage.ApplicationSettings.ContainsKey(key))
             {
-                // This compares object references, so a boxed value type such as an int or bool
-                // always counts as changed.
-                if (storage.ApplicationSettings[key] != value)
+                if (!Object.Equals(storage.ApplicationSettings[key], value))
                 {
                     storage.ApplicationSettings[key] = value;
                     result = true;
