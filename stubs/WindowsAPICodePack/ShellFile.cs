@@ -13,7 +13,7 @@ namespace Microsoft.WindowsAPICodePack.Shell
         IconOnly
     }
 
-    public class ShellFile
+    public class ShellFile : IDisposable
     {
         private ShellThumbnail thumbnail;
 
@@ -30,6 +30,13 @@ namespace Microsoft.WindowsAPICodePack.Shell
         public ShellThumbnail Thumbnail
         {
             get { return thumbnail; }
+        }
+
+        /// <summary>
+        /// Holds no shell handle here; TagLibSharp's file is closed after each read.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 

@@ -65,10 +65,13 @@ namespace Client.Controls
         /// </summary>
         private void ShowVerticalBar() 
         {
+            // Pending timers are disposed so they cannot fade the bar while the mouse moves.
+            if (this.hideVBarTimer != null) this.hideVBarTimer.Dispose();
+            if (this.mouseMoveTimer != null) this.mouseMoveTimer.Dispose();
             this.hideVBarTimer = null;
             this.mouseMoveTimer = null;
-            // The bar is shown only when the content is taller than Height and the bar is neither
-            // fully opaque nor already fading in.
+            // The bar is shown only when the content is taller than the viewport and the bar is
+            // neither fully opaque nor already fading in.
             if (this.CanShowVerticalBar && !this.VerticalBarIsVisible)
             {
                 // While the fade-in runs, the bar counts as visible, so further mouse moves do not
@@ -121,7 +124,7 @@ namespace Client.Controls
         {
             get
             {
-                if (this.ExtentHeight > this.Height)
+                if (this.ExtentHeight > this.ViewportHeight)
                 {
                     return true;
                 }
@@ -137,8 +140,8 @@ namespace Client.Controls
             base.OnMouseMove(e);
             // This timer calls HideVerticalBar, which waits another 3000 ms. The bar dims about
             // 3000 + 3000 = 6000 ms after a move.
-            this.mouseMoveTimer = new Timer((s) => { this.HideVerticalBar(); }, null, 3000, 0);
             this.ShowVerticalBar();
+            this.mouseMoveTimer = new Timer((s) => { this.Dispatcher.BeginInvoke(new Action(this.HideVerticalBar)); }, null, 3000, 0);
         }
 
         protected override void OnMouseLeave(System.Windows.Input.MouseEventArgs e)

@@ -277,6 +277,10 @@ namespace Client.Controls
             // non-null element.
             set 
             {
+                if (this.item != null)
+                {
+                    this.item.PropertyChanged -= ItemPropertyChangedHandler;
+                }
                 this.item = value;
                 this.item.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ItemPropertyChangedHandler);
                 this.UpdateConversionList();

@@ -37,9 +37,9 @@ namespace Client.Controls
             new VideoSettings( VideoCodecId.None, CYDANO.Shared.Data.Gui.Resolution.SameAsSource, Bitrate.SameAsSource, Framerate.SameAsSource, false, false ),
             new AudioSettings( AudioCodecId.SameAsSource, Bitrate.SameAsSource, SampleRate.SameAsSource, Channels.SameAsSource ) );
         /// <summary>
-        /// Set once a type has been shown in the two-item list. Only then does baseSettings hold
-        /// that type's values, so caching it earlier would overwrite the cache with the other
-        /// type's settings.
+        /// Set once a type's values have been loaded into baseSettings for the current template.
+        /// Only then does baseSettings hold that type's values, so caching it earlier would
+        /// overwrite the cache with the other type's or the previous template's settings.
         /// </summary>
         bool musicCanBeCahed = false;
         bool videoCanBeCached = false;
@@ -187,6 +187,9 @@ namespace Client.Controls
 
         void UpdateSettingsList( CheckBox sender )
         {
+            // The type on screen is cached first, since replacing the list drops its selection
+            // without caching it.
+            CacheCurrentlySelectedSettings();
             // Each list property builds a new list, so every branch drops the previous selection.
             if ( checkBoxMusicIsEnabled.IsChecked == true && checkBoxVideoIsEnabled.IsChecked == false )
             {
@@ -337,7 +340,8 @@ namespace Client.Controls
 
         /// <summary>
         /// Caching otherwise happens only when the selection changes, so the type still on screen
-        /// must be pulled before saving.
+        /// must be pulled before saving and before the list is replaced. A type not yet loaded for
+        /// this template is left alone.
         /// </summary>
         private void CacheCurrentlySelectedSettings()
         {
@@ -346,9 +350,10 @@ namespace Client.Controls
 
             if ( (comboBoxMediaTypes.SelectedItem as SettingsItem).ItemType == SettingsItem.SettingsType.Video )
             {
-                CacheVideoSettings();
+                if ( videoCanBeCached )
+                    CacheVideoSettings();
             }
-            else
+            else if ( musicCanBeCahed )
             {
                 CacheMusicSettings();
             }
@@ -381,12 +386,14 @@ namespace Client.Controls
                     baseSettings.FormatsSet = MediaSettingsBase.FormatsType.Video;
                     baseSettings.ApplySettings( videoSettings );
                     baseSettings.AdditionalAction = additionalVideoAction;
+                    videoCanBeCached = true;
                 }
                 else
                 {
                     baseSettings.FormatsSet = MediaSettingsBase.FormatsType.AudioOnly;
                     baseSettings.ApplySettings( musicSeetings );
                     baseSettings.AdditionalAction = additionalMusicAction;
+                    musicCanBeCahed = true;
                 }
             }
         }

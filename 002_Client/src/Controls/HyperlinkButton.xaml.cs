@@ -47,14 +47,20 @@ namespace Client.Controls
         /// <param name="e"></param>
         private void MouseUpHandler(object sender, MouseButtonEventArgs e)
         {
-            // Click is raised on mouse release, not press, and only in link mode; text mode
-            // ignores both handlers.
+            // Click is raised on the left button's release after its press on this control, and
+            // only in link mode; text mode ignores both handlers.
             if (Mode == LinkMode.Link)
             {
                 linkTextBlock.Foreground = LinkForeground;
-                OnClick(this, EventArgs.Empty);
+                if (pressed && e.ChangedButton == MouseButton.Left)
+                {
+                    OnClick(this, EventArgs.Empty);
+                }
+                pressed = false;
             }
         }
+
+        private bool pressed;
 
         /// <summary>
         /// Set foreground to clicked when mouse pressed
@@ -65,6 +71,7 @@ namespace Client.Controls
         {
             if (Mode == LinkMode.Link)
             {
+                    pressed = e.ChangedButton == MouseButton.Left;
                     // If the resource is missing or is not a SolidColorBrush, the cast gives null
                     // and Foreground is set to null.
                     linkTextBlock.Foreground = Application.Current.Resources["HyperLinkClickedForeground"] as SolidColorBrush;
@@ -348,9 +355,12 @@ namespace Client.Controls
         private void MakeButtonTight()
         {
             // ActualWidth and Margin are saved first so MakeButtonWide can restore them; after
-            // Width is set to 0, ActualWidth would read 0.
-            buttonWidth = ActualWidth;
-            margin = Margin;
+            // Width is set to 0, ActualWidth would read 0, so a second hide keeps what was saved.
+            if (Width != 0)
+            {
+                buttonWidth = ActualWidth;
+                margin = Margin;
+            }
             // A render transform does not affect layout, so scaling to zero alone would leave an
             // empty gap; zeroing Width and Margin removes the space the control takes.
             Width = 0;

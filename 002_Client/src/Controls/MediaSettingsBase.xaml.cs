@@ -139,14 +139,14 @@ namespace Client.Controls
 
         private void InitializeCombobox(ComboBox comboBox, IEnumerable itemsSource, int selectedIndex)
         {
-            // Re-enables a combo that DisableCombobox may have switched off for the previous
-            // format or codec.
-            comboBox.IsEnabled = true;
             // Assigning the same collection instance again would raise no property change.
             // Clearing first makes the combo reload its items and apply the new index.
             comboBox.ItemsSource = null;
             comboBox.ItemsSource = itemsSource;
             comboBox.SelectedIndex = selectedIndex;
+            // Re-enables a combo that DisableCombobox may have switched off for the previous
+            // format or codec, or that its own handler switched off while it was cleared.
+            comboBox.IsEnabled = true;
         }
 
         private void DisableCombobox(ComboBox comboBox)

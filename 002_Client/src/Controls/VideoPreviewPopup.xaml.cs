@@ -45,11 +45,12 @@ namespace Client.Controls {
 
         /// <summary>
         /// Building VideoPreviewElement also builds the media element. That applies the original
-        /// size and sets the main window to the saved state, which at construction is the
-        /// WindowState default, Normal.
+        /// size and sets the main window to the saved state, which at construction is the main
+        /// window's own state.
         /// </summary>
         public VideoPreviewPopup()
             : base() {
+            previousWindowState = Application.Current.MainWindow.WindowState;
             UserElementChild = VideoPreviewElement;
         }
 
@@ -72,7 +73,7 @@ namespace Client.Controls {
         /// thumb back during the user's drag.
         /// </summary>
         void ThumbMouseDownHandler(object sender, MouseButtonEventArgs e) {
-            controlPresenceTimer = null;
+            StopControlsPresenceTimer();
             StopMediaProgressTimer();
         }
 
@@ -95,8 +96,19 @@ namespace Client.Controls {
         /// </summary>
         void StartControlsPresenceTimer() {
             if (MediaControlState == PlayStatus.Playing) {
+                StopControlsPresenceTimer();
                 controlPresenceTimer = new Timer(TimerEllapsedHandler, null, 5000, Timeout.Infinite);
             }
+        }
+
+        /// <summary>
+        /// Disposing cancels a pending hide; clearing the field alone would not.
+        /// </summary>
+        void StopControlsPresenceTimer() {
+            if (controlPresenceTimer != null) {
+                controlPresenceTimer.Dispose();
+            }
+            controlPresenceTimer = null;
         }
 
         /// <summary>
@@ -188,7 +200,9 @@ namespace Client.Controls {
         }
 
         void StartMediaProgressTimer() {
-            // The first tick fires immediately, then every 600 ms.
+            // The first tick fires immediately, then every 600 ms. A timer already running is
+            // disposed first.
+            StopMediaProgressTimer();
             mediaProgressTimer = new Timer(CheckProgress, null, 0, 600);
         }
 
@@ -425,7 +439,8 @@ namespace Client.Controls {
 
         /// <summary>
         /// Leaves full screen before closing so the main window gets back its border, topmost flag
-        /// and saved state. Clearing Source releases the media before Closed is raised.
+        /// and saved state. Clearing Source releases the media, and the progress timer stops, before
+        /// Closed is raised; the next MediaSource starts it again once the media opens.
         /// </summary>
         void CloseMediaClickHandler(object sender, RoutedEventArgs e) {
 
@@ -436,6 +451,7 @@ namespace Client.Controls {
             }
 
             MediaControl.Source = null;
+            StopMediaProgressTimer();
             CloseClickHandler(sender, e);
 
             OnClosed();
@@ -466,14 +482,14 @@ namespace Client.Controls {
             MediaControlState = PlayStatus.Paused;
             MediaControl.Pause();
             SwitchToPlayButton();
-            controlPresenceTimer = null;
+            StopControlsPresenceTimer();
         }
 
         void Stop() {
             MediaControlState = PlayStatus.Stopped;
             MediaControl.Stop();
             SwitchToPlayButton();
-            controlPresenceTimer = null;
+            StopControlsPresenceTimer();
         }
 
         ScreenSize CurrentScreenSize { get; set; }

@@ -24,11 +24,14 @@ namespace Client.MediaInfo
 				shellFile.Thumbnail.FormatOption = ShellThumbnailFormatOption.ThumbnailOnly;
 				try
 				{
-					var bitmap = shellFile.Thumbnail.Bitmap;
-					bitmap.Save(thumbnailPath, System.Drawing.Imaging.ImageFormat.Png);
+					using (var bitmap = shellFile.Thumbnail.Bitmap)
+					{
+						bitmap.Save(thumbnailPath, System.Drawing.Imaging.ImageFormat.Png);
+					}
 					actionToPerform();
 				}
 				catch { }
+				shellFile.Dispose();
 			}
 			else
 			{

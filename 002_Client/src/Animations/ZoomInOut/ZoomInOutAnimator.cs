@@ -64,6 +64,9 @@ namespace Client.Animations.ZoomInOut
         {
             ZoomOutAnimation a = new ZoomOutAnimation();
             a.Target = item;
+            // Back from the current scale to normal size.
+            a.StartValue = ((((item.RenderTransform as TransformGroup).Children[0]) as ScaleTransform).ScaleX);
+            a.EndValue = 1.0;
             a.AnimationCompleted += new EventHandler(ZoomOutAnimationCompletedHandler);
             a.Begin();
         }

@@ -43,7 +43,7 @@ namespace Client.Controls.AdvancedCombobox
 
         void CComboBox_Loaded(object sender, RoutedEventArgs e)
         {
-            // Widths are measured once, on Loaded, from the items present at that moment.
+            // Widths are measured on Loaded and again whenever the list is filled.
             CalculateMaxItemWidth();
         }
         #endregion
@@ -83,6 +83,8 @@ namespace Client.Controls.AdvancedCombobox
                 
                 comboList.Items.Add(li);
             }
+
+            CalculateMaxItemWidth();
             
             // Setting the index raises the ListBox SelectionChanged event. Filling the list
             // therefore also raises this control's SelectionChanged with the first item.

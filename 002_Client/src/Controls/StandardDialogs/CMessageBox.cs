@@ -211,6 +211,9 @@ namespace Client.Controls.StandardDialogs
                 };
                 // Fires once after stayOnPeriod milliseconds (period 0).
                 this.smsTimer = new Timer(SmsTimerEllapsedHandler, smsTimerParameter, stayOnPeriod, 0);
+                // The popup keeps its own timer alive, so a later message that takes over the field
+                // cannot let this one be collected before it fires.
+                sms.Tag = this.smsTimer;
             }
             , sms);
         }
