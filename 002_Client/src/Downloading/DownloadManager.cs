@@ -443,6 +443,8 @@ namespace Client.Downloading
         public void CancelAllTasks()
         {
             finder = null;
+            // Set before CancelAsync, so a download that ends meanwhile is not announced as done.
+            downloadIsCanceled = true;
 
             if (smartDownloader != null)
             {
