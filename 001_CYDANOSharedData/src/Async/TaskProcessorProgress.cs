@@ -41,11 +41,9 @@ namespace CYDANO.Shared.Data.Async
                 sb.AppendFormat("GuiTasksProgressDictionary consists from {0} elements{1}",
                     guiTasksProgressDictionary.Count, guiTasksProgressDictionary.Count > 0 ? ": " : String.Empty);
 
-                int? percents;
                 foreach (int taskId in guiTasksProgressDictionary.Keys)
                 {
-                    percents = guiTasksProgressDictionary[taskId];
-                    sb.AppendFormat("[Key={0}, Value={1}], ", taskId, percents);
+                    sb.AppendFormat("[Key={0}, Value={1}], ", taskId, guiTasksProgressDictionary[taskId]);
                 }
 
                 if (guiTasksProgressDictionary.Count > 0)

@@ -60,8 +60,8 @@ namespace CYDANO.Shared.Data.Gui
 
         public bool IsFixed
         {
-            // Uses Rational's == operator, which may not match the field-by-field check used for
-            // SameAsSource.
+            // Compares the Rational references (Rational has no == operator), unlike the
+            // field-by-field check used for SameAsSource.
             get { return (val == Bitrate.Fixed.Value); }
         }
 

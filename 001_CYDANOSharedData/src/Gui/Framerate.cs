@@ -61,8 +61,7 @@ namespace CYDANO.Shared.Data.Gui
         public string Name { get { return this.ToString(); } }
         public override int GetHashCode()
         {
-            int val = this.val.Num;
-            return val.GetHashCode() ^ this.val.Den.GetHashCode();
+            return this.val.Num.GetHashCode() ^ this.val.Den.GetHashCode();
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace CYDANO.Shared.Data.Gui
             }
             else
             {
-                float val = (float)this.num / (float)this.den;
+                float val = (float)this.num / this.den;
                 string[] strs = val.ToString().Split(new char[] { ',', '.' });
                 if (strs.Length < 1)
                 {
