@@ -89,7 +89,7 @@ namespace Tests
             var canceled = new List<int>();
             var completions = new List<bool>();
             var done = new ManualResetEvent(false);
-            processor2.Canceled2 += (s, t, p) => { lock (canceled) canceled.Add(t.GuiTaskId); };
+            processor2.Canceled += (s, t, p) => { lock (canceled) canceled.Add(t.GuiTaskId); };
             EventHandler<TasksCancelingArgs> completed = (s, e) => { lock (completions) completions.Add(e.IsCanceled); done.Set(); };
             RunningTasksManager.Current.AllTasksCompleted += completed;
             try

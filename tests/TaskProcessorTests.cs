@@ -94,7 +94,7 @@ namespace Tests
             IAsyncWorkResult result = null;
             var done = new ManualResetEvent(false);
             processor.ProgressChanged += (s, p) => { if (projection.ConvertingPercents > 0) processor.CancelAsync(); };
-            processor.Canceled2 += (s, t, p) => canceled = p;
+            processor.Canceled += (s, t, p) => canceled = p;
             processor.WorkCompleated += (s, r) => { result = r; done.Set(); };
 
             processor.RunAsync();

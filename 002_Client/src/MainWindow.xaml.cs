@@ -857,7 +857,7 @@ namespace Client
             processor.ProjectionConversionProgressChanged += ProjectionConversionProgressChangedHandler;
             processor.TaskProcerssorErrorOccurred += ErrorOccurredHandler;
             processor.ConvertationCompleated += ConvertationCompletedHandler;
-            processor.Canceled2 += ConversionCanceledHandler;
+            processor.Canceled += ConversionCanceledHandler;
             RunningTasksManager.Current.AddConversion(processor);
         }
 

@@ -49,7 +49,7 @@ namespace CYDANO.Business.Components.TaskProcessor
         /// <summary>
         /// Raised for each projection a cancel left unconverted.
         /// </summary>
-        public event Action<TaskProcessor, Task, MediaFileProjection> Canceled2;
+        public event Action<TaskProcessor, Task, MediaFileProjection> Canceled;
 
         /// <summary>
         /// Returns at once; the work runs on a background thread.
@@ -213,8 +213,8 @@ namespace CYDANO.Business.Components.TaskProcessor
 
         private void OnCanceled(Task task, MediaFileProjection projection)
         {
-            if (Canceled2 != null)
-                Canceled2(this, task, projection);
+            if (Canceled != null)
+                Canceled(this, task, projection);
         }
 
         private void OnError(Task task, Exception e)
