@@ -23,9 +23,9 @@ namespace Client.Controls
             this.Opacity = 0;
             this.Visibility = Visibility.Visible;
 
-            DimLightAnimator a = new DimLightAnimator();
-            a.LightAnimationCompleted += new EventHandler(LightAnimationCompletedHandler);
-            a.Light(this);
+            DimLightAnimator animator = new DimLightAnimator();
+            animator.LightAnimationCompleted += new EventHandler(LightAnimationCompletedHandler);
+            animator.Light(this);
         }
 
         private void LightAnimationCompletedHandler(object sender, EventArgs e)
@@ -42,9 +42,9 @@ namespace Client.Controls
             // completions run the newer action.
             this.actionToPerformAfterDimmed = actionToPerformAfterDimmed;
             
-            DimLightAnimator a = new DimLightAnimator();
-            a.DimAnimationCompleted += new EventHandler(DimAnimationCompletedHandler);
-            a.Dim(this);
+            DimLightAnimator animator = new DimLightAnimator();
+            animator.DimAnimationCompleted += new EventHandler(DimAnimationCompletedHandler);
+            animator.Dim(this);
         }
 
         private void DimAnimationCompletedHandler(object sender, EventArgs e)

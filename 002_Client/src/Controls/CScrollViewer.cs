@@ -170,7 +170,7 @@ namespace Client.Controls
                     {
                         vBarIsNotNull = true;
                         (element as ScrollBar).Opacity = 0;
-                        (element as ScrollBar).MouseLeave += new MouseEventHandler((i, s) => VerticalBarMouseLeaveHandler(i, s));
+                        (element as ScrollBar).MouseLeave += new MouseEventHandler((sender, e) => VerticalBarMouseLeaveHandler(sender, e));
                     }
                     return element as ScrollBar;
                 }

@@ -13,16 +13,16 @@ namespace Client.Controls
         /// Click is raised from the transparent inner Button declared in XAML, so handlers receive
         /// that Button as sender, not the RoundButton.
         /// </summary>
-        private event RoutedEventHandler button_Click;
+        private event RoutedEventHandler click;
         public event RoutedEventHandler Click 
         {
             add
             {
-                button_Click += value;
+                click += value;
             }
             remove
             {
-                button_Click -= value;
+                click -= value;
             }
         }
 
@@ -160,9 +160,9 @@ namespace Client.Controls
         }
         private void OnClick(object sender, RoutedEventArgs e)
         {
-            if (button_Click != null)
+            if (click != null)
             {
-                button_Click(sender, e);
+                click(sender, e);
             }
         }
 

@@ -57,13 +57,13 @@ namespace Client.Data
         {
             MediaTemplateCollection templates = GetTemplates();
 
-            var r = from duplicate in templates
-                    where duplicate.Id.Equals(id)
-                    select duplicate;
+            var matches = from template in templates
+                          where template.Id.Equals(id)
+                          select template;
 
-            if (r.Count() > 0)
+            if (matches.Count() > 0)
             {
-                return r.First();
+                return matches.First();
             }
             else
                 return null;

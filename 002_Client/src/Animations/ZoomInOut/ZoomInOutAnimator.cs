@@ -27,12 +27,12 @@ namespace Client.Animations.ZoomInOut
         /// </summary>
         public void ZoomIn(FrameworkElement item, double factor)
         {
-            ZoomInAnimation a = new ZoomInAnimation();
-            a.Target = item;
-            a.StartValue = ((((item.RenderTransform as TransformGroup).Children[0]) as ScaleTransform).ScaleX);
-            a.EndValue = factor;
-            a.AnimationCompleted += new EventHandler(ZoomInAnimationCompletedHandler);
-            a.Begin();
+            ZoomInAnimation animation = new ZoomInAnimation();
+            animation.Target = item;
+            animation.StartValue = ((((item.RenderTransform as TransformGroup).Children[0]) as ScaleTransform).ScaleX);
+            animation.EndValue = factor;
+            animation.AnimationCompleted += new EventHandler(ZoomInAnimationCompletedHandler);
+            animation.Begin();
         }
 
         private void OnZoomInAnimationCompleted(object sender)
@@ -62,13 +62,13 @@ namespace Client.Animations.ZoomInOut
 
         public void ZoomOut(FrameworkElement item)
         {
-            ZoomOutAnimation a = new ZoomOutAnimation();
-            a.Target = item;
+            ZoomOutAnimation animation = new ZoomOutAnimation();
+            animation.Target = item;
             // Back from the current scale to normal size.
-            a.StartValue = ((((item.RenderTransform as TransformGroup).Children[0]) as ScaleTransform).ScaleX);
-            a.EndValue = 1.0;
-            a.AnimationCompleted += new EventHandler(ZoomOutAnimationCompletedHandler);
-            a.Begin();
+            animation.StartValue = ((((item.RenderTransform as TransformGroup).Children[0]) as ScaleTransform).ScaleX);
+            animation.EndValue = 1.0;
+            animation.AnimationCompleted += new EventHandler(ZoomOutAnimationCompletedHandler);
+            animation.Begin();
         }
 
         /// <summary>

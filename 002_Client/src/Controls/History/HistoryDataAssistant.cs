@@ -159,7 +159,7 @@ namespace Client.Controls.History
         /// Replaces each group's Items with a new ordered list and keeps the group order. The
         /// ordering is stable, so items with equal CreatedOn keep their previous relative order.
         /// </summary>
-        private void GetHistoryItemsSortedByDateInsideGroups(List<HistoryGroup> groups, bool newFirst)
+        private void SortHistoryItemsByDateInsideGroups(List<HistoryGroup> groups, bool newFirst)
         {
             foreach (HistoryGroup group in groups)
             {
@@ -213,7 +213,7 @@ namespace Client.Controls.History
                       select element).ToList();
 
             // Folder groups always list their newest item first.
-            GetHistoryItemsSortedByDateInsideGroups(result, true);
+            SortHistoryItemsByDateInsideGroups(result, true);
 
             return result;
         }
@@ -258,15 +258,15 @@ namespace Client.Controls.History
             }
         
             // Letter groups always list their newest item first, whichever letter order is chosen.
-            GetHistoryItemsSortedByDateInsideGroups(result, true);
+            SortHistoryItemsByDateInsideGroups(result, true);
 
             return result;
         }
 
         /// <summary>
-        /// AZ true means oldest day first, both for the groups and for the items inside each group.
+        /// oldFirst true means oldest day first, both for the groups and for the items inside each group.
         /// </summary>
-        private List<HistoryGroup> GetGroupsSortedByDate(HistoryCollection collection, bool AZ)
+        private List<HistoryGroup> GetGroupsSortedByDate(HistoryCollection collection, bool oldFirst)
         {
             Dictionary<DateTime, List<HistoryItem>> groups = new Dictionary<DateTime, List<HistoryItem>>();
             foreach (HistoryItem item in collection)
@@ -286,7 +286,7 @@ namespace Client.Controls.History
 
             // The DateTime keys are sorted before they become titles, because the short date text
             // would not sort chronologically.
-            if(!AZ)
+            if(!oldFirst)
             {
                 var groupArray = from element in groups.Keys
                                  orderby element descending
@@ -315,7 +315,7 @@ namespace Client.Controls.History
 
             // Items follow the same direction as the groups: newest first when the days run newest
             // first.
-            GetHistoryItemsSortedByDateInsideGroups(result, AZ ? false: true);
+            SortHistoryItemsByDateInsideGroups(result, oldFirst ? false: true);
 
             return result;
         }

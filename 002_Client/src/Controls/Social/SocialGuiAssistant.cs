@@ -91,11 +91,11 @@ namespace Client.Controls.Social
             isOpen = true;
             // The shortcut moves first. The panel moves only in the completion callback of that
             // animation.
-            System.Action closeSocialPanel = () =>
+            System.Action openSocialPanel = () =>
             {
                 Client.Animations.TranslateTransformAnimator.Current.MoveObject(this.SocialPanel, Client.Animations.TranslateTransformAnimator.Direction.Horizontal, this.openLeftPanel, this.closedLeftPanel, animationSpeedPanel, null);
             };
-            Client.Animations.TranslateTransformAnimator.Current.MoveObject(this.Control, Client.Animations.TranslateTransformAnimator.Direction.Horizontal, this.closedLeftShortcut, this.openLeftShortcut, animationSpeedShortcut, closeSocialPanel);
+            Client.Animations.TranslateTransformAnimator.Current.MoveObject(this.Control, Client.Animations.TranslateTransformAnimator.Direction.Horizontal, this.closedLeftShortcut, this.openLeftShortcut, animationSpeedShortcut, openSocialPanel);
             
         }
         public void HideSocialPanel()
@@ -107,11 +107,11 @@ namespace Client.Controls.Social
             isOpen = false;
             // When hiding, the order is reversed: the panel moves first, then the shortcut in the
             // callback.
-            System.Action closeShadow = () =>
+            System.Action openShortcut = () =>
             {
                 Client.Animations.TranslateTransformAnimator.Current.MoveObject(this.Control, Client.Animations.TranslateTransformAnimator.Direction.Horizontal, this.openLeftShortcut, this.closedLeftShortcut, animationSpeedShortcut, null);
             };
-            Client.Animations.TranslateTransformAnimator.Current.MoveObject(this.SocialPanel, Client.Animations.TranslateTransformAnimator.Direction.Horizontal, this.closedLeftPanel, this.openLeftPanel, animationSpeedPanel, closeShadow);
+            Client.Animations.TranslateTransformAnimator.Current.MoveObject(this.SocialPanel, Client.Animations.TranslateTransformAnimator.Direction.Horizontal, this.closedLeftPanel, this.openLeftPanel, animationSpeedPanel, openShortcut);
         }
     }
 }
