@@ -126,9 +126,9 @@ namespace Client
             MouseDown += ScreenMouseDownHandler;
 
             mediaMenu.IsOpenStateChnaged += MediaMenuIsOpenStateChnagedHandler;
-            historyList2.NewItemsCountChanged += HistoryNewItemsCountChangedHandler;
+            historyList.NewItemsCountChanged += HistoryNewItemsCountChangedHandler;
 
-            historyList2.ItemClick += HistoryListItemClickHandler;
+            historyList.ItemClick += HistoryListItemClickHandler;
 
             CMessageBox.Current.AnimatedMessageBox = generalMessageBox;
             CMessageBox.Current.UtilityBox = utilityMessageBox;
@@ -268,7 +268,7 @@ namespace Client
         {
             mediaListView.ResizeScroller(e, 270);
             mediaMenu.ResizeScroller(e);
-            historyList2.ResizeScroller(e, 220, 630, 100);
+            historyList.ResizeScroller(e, 220, 630, 100);
             UpdateTemplate();
         }
 
@@ -362,7 +362,7 @@ namespace Client
                                                delegate(bool isChecked)
                                                {
                                                    ApplicationSettings.Instance.
-                                                       ShowWelcomeMessage = !(bool) isChecked;
+                                                       ShowWelcomeMessage = !isChecked;
                                                }
                                                ,20000);
         }
@@ -416,10 +416,10 @@ namespace Client
                                             tasksLinkButton.Mode = HyperlinkButton.LinkMode.Link;
                                             historyLinkButton.Mode = HyperlinkButton.LinkMode.Text;
                                             var manager = new ShowHideControlsManager();
-                                            // historyList2 is shown only after mediaListView's
+                                            // historyList is shown only after mediaListView's
                                             // hide animation completes.
                                             manager.HideAnimated(ToHistoryDimAnimationCompletedHandler, mediaListView);
-                                            historyList2.SetNewItemsAsRead();
+                                            historyList.SetNewItemsAsRead();
                                             ShowHistoryToolbar();
                                             HideAddNewPanel();
                                             mediaListView.SetNormalMode();
@@ -482,11 +482,11 @@ namespace Client
         private void ToHistoryDimAnimationCompletedHandler()
         {
             var manager = new ShowHideControlsManager();
-            manager.ShowAnimated(null, historyList2);
+            manager.ShowAnimated(null, historyList);
         }
 
         /// <summary>
-        /// The media list returns only after historyList2 has faded. The add-new tiles hidden by
+        /// The media list returns only after historyList has faded. The add-new tiles hidden by
         /// SwitchToHistory are shown again if the list is empty.
         /// </summary>
         private void SwitchToTasks()
@@ -494,7 +494,7 @@ namespace Client
             tasksLinkButton.Mode = HyperlinkButton.LinkMode.Text;
             historyLinkButton.Mode = HyperlinkButton.LinkMode.Link;
             var manager = new ShowHideControlsManager();
-            manager.HideAnimated(ToTasksDimAnimationCompletedHandler, historyList2);
+            manager.HideAnimated(ToTasksDimAnimationCompletedHandler, historyList);
 
             ShowNormalToolbarFromHistory();
             SwitchAddNewPanelVisibility();
@@ -535,7 +535,7 @@ namespace Client
                     delegate(CMessageBox.DialogResultArgs args)
                         {
                             new HistoryProcessor().DeleteItem(e.AffectedItem);
-                            historyList2.Reload();
+                            historyList.Reload();
                         }
                 );
             }
@@ -543,7 +543,7 @@ namespace Client
 
         private void HistoryNewItemsCountChangedHandler(object sender, EventArgs e)
         {
-            historyLinkButton.NewItemsCount = historyList2.NewItemsCount;
+            historyLinkButton.NewItemsCount = historyList.NewItemsCount;
         }
 
         private void UpdateTemplatesSource()
@@ -932,7 +932,7 @@ namespace Client
                         break;
                     }
                 }
-                historyList2.AddNewItem(new HistoryItem { Title = Path.GetFileName(projection.FileName), 
+                historyList.AddNewItem(new HistoryItem { Title = Path.GetFileName(projection.FileName), 
                                                           FilePath = projection.FileName, ImagePath = imagePath, 
                                                           IsNew = true, CreatedOn = DateTime.Now});
                 // The iTunes hand-off is queued to the thread pool after the history entry has
@@ -1369,7 +1369,7 @@ namespace Client
                                                    delegate(bool isChecked)
                                                    {
                                                        ApplicationSettings.Instance.
-                                                           ShowSelectionMessage = !(bool) isChecked;
+                                                           ShowSelectionMessage = !isChecked;
                                                    },
                                                    5000
                     );
@@ -1502,7 +1502,7 @@ namespace Client
                                      {
                                          if (args.Result == CMessageBox.DialogResult.Yes)
                                          {
-                                             historyList2.ClearHistory();
+                                             historyList.ClearHistory();
                                          }
                                      });
         }
@@ -2027,7 +2027,7 @@ namespace Client
         /// <summary>
         /// Iterates over a copy so entries can be removed from thumbnailsToGet inside the loop.
         /// </summary>
-        private void BeginGettingThumbnails(object s)
+        private void BeginGettingThumbnails(object state)
         {
             if (thumbnailsToGet.Count == 0)
             {
@@ -2057,10 +2057,10 @@ namespace Client
         private void BeginUpdatingVideoThumbnail(object parameter)
         {
             var filePath = parameter as string;
-            string defaultThumbPath = "/Images/DefaultVideoImage2.png";
+            string defaultThumbPath = Constants.DEFAULT_VIDEO_IMAGE;
             if (MediaUtilities.IsAudioOnlyFile(filePath))
             {
-                defaultThumbPath = "/Images/DefaultMusicImage2.png";
+                defaultThumbPath = Constants.DEFAULT_MUSIC_IMAGE;
             }
 
             Action showDefaultAction = delegate
@@ -2170,8 +2170,7 @@ namespace Client
             if (result == System.Windows.Forms.DialogResult.OK)
             {
                 selectedFileNames = openFileDialog.FileNames;
-                const string text = "";
-                filePathTextBox.Text = text.JoinQuoted(" ", openFileDialog.FileNames);
+                filePathTextBox.Text = "".JoinQuoted(" ", openFileDialog.FileNames);
             }
         }
 

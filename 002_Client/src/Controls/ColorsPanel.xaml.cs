@@ -18,7 +18,7 @@ namespace Client.Controls
 
         private ClickAssistant clickAssistant;
         public delegate void ColorSlectionHandler(ColorSelectionArgs e);
-        private ColorSlectionHandler bc;
+        private ColorSlectionHandler clickHandlers;
         private bool downHit = false;
         private bool actionTriggered = false;
         private ColorTheme selection;
@@ -76,7 +76,7 @@ namespace Client.Controls
         /// </summary>
         private void AssignClicks()
         {
-            clickAssistant = new ClickAssistant(this.showHideButton as FrameworkElement);
+            clickAssistant = new ClickAssistant(this.showHideButton);
             clickAssistant.Click += new EventHandler(this.ShowHideClickHandler);
         }
         #endregion
@@ -135,16 +135,16 @@ namespace Client.Controls
 
         public event ColorSlectionHandler Click
         {
-            // Handlers are kept in bc. OnClick invokes all of them with one shared
+            // Handlers are kept in clickHandlers. OnClick invokes all of them with one shared
             // ColorSelectionArgs.
-            add { bc = (ColorSlectionHandler)Delegate.Combine(bc, value); }
-            remove { bc = (ColorSlectionHandler)Delegate.Remove(bc, value); }
+            add { clickHandlers = (ColorSlectionHandler)Delegate.Combine(clickHandlers, value); }
+            remove { clickHandlers = (ColorSlectionHandler)Delegate.Remove(clickHandlers, value); }
         }
         private void OnClick(ColorTheme theme)
         {
-            if (bc != null)
+            if (clickHandlers != null)
             {
-                bc(new ColorSelectionArgs() { Selection = theme });
+                clickHandlers(new ColorSelectionArgs() { Selection = theme });
             }
         }
 

@@ -142,8 +142,8 @@ namespace Client.Controls
     
         private bool IsElementSelected(object element)
     	{
-    		CMediaElement e = element as CMediaElement;
-    		return e.IsSelected;
+    		CMediaElement mediaElement = element as CMediaElement;
+    		return mediaElement.IsSelected;
     	}
     	
     	public int SelectedItemsCount
@@ -152,24 +152,23 @@ namespace Client.Controls
     		{
     			// Counts over Items, not the filtered view, so tiles hidden by the filter are
     			// still counted.
-    			var selected = this.Items.Where(item => item.IsSelected);
-    			return selected.Count();
+    			return this.Items.Where(item => item.IsSelected).Count();
     		}
     	}
              
         private void ImageLoadedHandler(Object sender, RoutedEventArgs e)
         {
-            Image i = (sender as Image);
-            CMediaElement element = i.DataContext as CMediaElement;
+            Image image = (sender as Image);
+            CMediaElement element = image.DataContext as CMediaElement;
 
             // If is the default image, fix it
-            if (element.ImagePath.Equals("/Images/DefaultVideoImage2.png")
-                || element.ImagePath.Equals("/Images/DefaultMusicImage2.png"))
+            if (element.ImagePath.Equals(Constants.DEFAULT_VIDEO_IMAGE)
+                || element.ImagePath.Equals(Constants.DEFAULT_MUSIC_IMAGE))
             {
-                i.Stretch = Stretch.None;
-                i.VerticalAlignment = VerticalAlignment.Center;
+                image.Stretch = Stretch.None;
+                image.VerticalAlignment = VerticalAlignment.Center;
             }
-            else i.Stretch = Stretch.UniformToFill;
+            else image.Stretch = Stretch.UniformToFill;
         }
 
         // EVENT HANDLERS
@@ -218,15 +217,15 @@ namespace Client.Controls
             ContextMenu menu = new ContextMenu();
             // The menu items raise list-wide events that carry no item.
             menu.DataContext = element;
-            MenuItem item = new MenuItem() { Header = "Convert" };
-            item.Click += new RoutedEventHandler(ConvertItemClickHandler);
-            item.DataContext = element;
-            menu.Items.Add(item);
+            MenuItem convertItem = new MenuItem() { Header = "Convert" };
+            convertItem.Click += new RoutedEventHandler(ConvertItemClickHandler);
+            convertItem.DataContext = element;
+            menu.Items.Add(convertItem);
 
-            MenuItem item2 = new MenuItem() { Header = "Remove" };
-            item2.Click += new RoutedEventHandler(RemoveClickHandler);
-            item2.DataContext = element;
-            menu.Items.Add(item2);
+            MenuItem removeItem = new MenuItem() { Header = "Remove" };
+            removeItem.Click += new RoutedEventHandler(RemoveClickHandler);
+            removeItem.DataContext = element;
+            menu.Items.Add(removeItem);
 
             element.ContextMenu = menu;
         }

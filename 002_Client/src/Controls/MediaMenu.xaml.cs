@@ -165,7 +165,7 @@ namespace Client.Controls
         {
             if (ApplicationSettings.Instance.ShowSelectionTemplatesMessage == true)
             {
-                CMessageBox.Current.ShowSmsMessage("Click on a template to select", ((UserControl)this).Dispatcher,
+                CMessageBox.Current.ShowSmsMessage("Click on a template to select", this.Dispatcher,
                     SelectionHelpMessageMargin, null, "Don't show this message again", (isChecked) =>
                     {
                         // A checked box stores false, so the hint is never shown again until the
@@ -814,7 +814,7 @@ namespace Client.Controls
             if (ApplicationSettings.Instance.ShowTemplatesListMessage == true)
             {
                 CMessageBox.Current.ShowSmsMessage("You can customize the templates list by adding your own templates and removing those you don't need. You can do so by clicking \"Edit list\"",
-                    ((UserControl)this).Dispatcher, TemplatesListHelpMessageMargin, null, "Don't show this message again", (isChecked) =>
+                    this.Dispatcher, TemplatesListHelpMessageMargin, null, "Don't show this message again", (isChecked) =>
                     {
                         // A checked box stores false, which suppresses this hint on later
                         // openings.

@@ -103,8 +103,7 @@ namespace Client.Controls
                 ComboBoxItem item = actionsComboBox.SelectedItem as ComboBoxItem;
                 // Each item's DataContext holds its MediaTemplate.AdditionalActions value, as set
                 // in FillAdditionalActions.
-                MediaTemplate.AdditionalActions action = (MediaTemplate.AdditionalActions) item.DataContext;
-                return action;
+                return (MediaTemplate.AdditionalActions) item.DataContext;
             }
             set
             {

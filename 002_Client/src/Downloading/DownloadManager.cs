@@ -355,10 +355,7 @@ namespace Client.Downloading
                 return resolutions[0];
             }
 
-            var selectedResolution = ExtendedFinder.Resolution.Unknown;
-            selectedResolution = ResolutionComparer.Current.GetNearestResolution(preferredResolution, resolutions);
-
-            return selectedResolution;
+            return ResolutionComparer.Current.GetNearestResolution(preferredResolution, resolutions);
         }
 
         private void VideoToDownloadFoundHandler(object sender, EventArgs e)

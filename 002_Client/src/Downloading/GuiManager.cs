@@ -31,10 +31,8 @@ namespace Client.Downloading
         /// </summary>
         public Resolution GetSelectedDownloadResolution(ComboBox comboxBox)
         {
-            Resolution selectedResolution;
             ComboBoxItem comboBoxItem = comboxBox.SelectedItem as ComboBoxItem;
-            selectedResolution = (Resolution)comboBoxItem.DataContext;
-            return selectedResolution;
+            return (Resolution)comboBoxItem.DataContext;
         }
 
         /// <summary>

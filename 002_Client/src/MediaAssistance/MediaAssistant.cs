@@ -59,10 +59,9 @@ namespace Client.MediaAssistance
 
 		private GUIConversionTask[] GetEmptyEntriesRemoved(GUIConversionTask[] tasks)
 		{
-			List<GUIConversionTask> cleared = new List<GUIConversionTask>(tasks);
 			List<GUIConversionTask> clearedTotal = new List<GUIConversionTask>();
 
-			foreach(GUIConversionTask task in cleared)
+			foreach(GUIConversionTask task in tasks)
 				if(task.Conversions.Count() != 0)
 					clearedTotal.Add(task);
 

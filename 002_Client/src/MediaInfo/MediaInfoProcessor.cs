@@ -84,8 +84,7 @@ namespace Client.MediaInfo
 		/// </summary>
 		private string ToKbitsPs(int bits)
 		{
-			string bitsKBpr = ((int)Math.Round((bits / 1000.00), 0)).ToString("D") + " kbps";
-			return bitsKBpr;
+			return ((int)Math.Round((bits / 1000.00), 0)).ToString("D") + " kbps";
 		}
 	}
 }

@@ -43,14 +43,14 @@ namespace Client.Controls.History
 
             //Checking image file
             if(!File.Exists(item.ImagePath) &&
-               !item.ImagePath.Equals("/Images/DefaultMusicImage2.png", StringComparison.InvariantCultureIgnoreCase) &&
-               !item.ImagePath.Equals("/Images/DefaultVideoImage2.png", StringComparison.InvariantCultureIgnoreCase))
+               !item.ImagePath.Equals(Constants.DEFAULT_MUSIC_IMAGE, StringComparison.InvariantCultureIgnoreCase) &&
+               !item.ImagePath.Equals(Constants.DEFAULT_VIDEO_IMAGE, StringComparison.InvariantCultureIgnoreCase))
             {
                 // This overwrites the item's own ImagePath, so the choice stays on the passed
                 // item. Audio-only files get the music picture and all others get the video
                 // picture.
                 item.ImagePath = MediaUtilities.IsAudioOnlyFile(item.FilePath) ?
-                    "/Images/DefaultMusicImage2.png" : "/Images/DefaultVideoImage2.png";
+                    Constants.DEFAULT_MUSIC_IMAGE : Constants.DEFAULT_VIDEO_IMAGE;
             }
 
             // RelativeOrAbsolute accepts both absolute file paths and relative resource paths.
